@@ -1,0 +1,10 @@
+namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Impl
+{
+
+  public class SimpleChannelRequestContext : SimpleClientContext, IChannelRequestContext
+  {
+    public SimpleChannelRequestContext() 
+    {
+    }
+  }
+}

@@ -1,0 +1,7 @@
+namespace Intuit.Spc.Oip.Messaging.Client.Externalapi
+{
+    public interface IReceivedMessage : IMessage
+	{
+        IDeliveryDescription DeliveryDescription { get;  }
+    }
+}

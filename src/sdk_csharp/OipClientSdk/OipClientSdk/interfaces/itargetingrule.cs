@@ -1,0 +1,15 @@
+namespace Intuit.Spc.Oip.Messaging.Client.Externalapi
+{
+    public interface ITargetingRule
+    {
+        void SetAttribute(string attribute, string attributeType);
+        string Comparator
+        {
+            set;
+        }
+        object Value
+        {
+            set;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Transfer
+{
+    public enum DownloadPriorityEnum
+    {
+        Foreground,
+        High,
+        Medium,
+        Low
+    }
+}

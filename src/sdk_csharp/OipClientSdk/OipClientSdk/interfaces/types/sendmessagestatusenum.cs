@@ -1,0 +1,10 @@
+namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Types
+{
+    public enum SendMessageStatusEnum
+    {
+        Unknown,
+        New,
+        Queued,
+        Sent
+    }
+}
