@@ -117,6 +117,10 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Types
     // Intuit.Spc.Oip.Messaging.Client.Externalapi.Types.PriorityEnum
     public static PriorityEnum ValueOfPriority(string s)
     {
+      if (s.Equals("Default"))
+      {
+        return PriorityEnum.Default;
+      }
       if (s.Equals("Lowest"))
       {
         return PriorityEnum.Lowest;

@@ -1,0 +1,6 @@
+namespace Intuit.Spc.Oip.Messaging.Client.Externalapi
+{
+    public interface IChannelRequestContext : IClientContext
+    {
+    }
+}
