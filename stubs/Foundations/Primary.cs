@@ -74,19 +74,9 @@ namespace Intuit.Spc.Foundations.Primary.Logging
       Log(SpcfLevel.Debug, message);
     }
 
-    public virtual void Info(string message)
-    {
-      Log(SpcfLevel.Info, message);
-    }
-
     public virtual void Warn(string message)
     {
       Log(SpcfLevel.Warn, message);
-    }
-
-    public virtual void Error(string message)
-    {
-      Log(SpcfLevel.Error, message);
     }
 
     private void Log(SpcfLevel level, string message)
