@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Intuit.Spc.Foundations.Portability;
+using Intuit.Spc.Foundations.Portability.Collections;
 
 
 namespace Intuit.Spc.Oip.Messaging.Client.Protocol
@@ -28,12 +30,14 @@ namespace Intuit.Spc.Oip.Messaging.Client.Protocol
       }
     }
 
-    public virtual string[] IdsForChannel(string channel)
+    public virtual SpcfList<string> IdsForChannel(string channel)
     {
+      SpcfList<string> ids = SpcfFactory.Instance.CreateArrayList<string>();
       lock (mEntries)
       {
-        return mEntries.Where(entry => entry.Item1 == channel).Select(entry => entry.Item2).ToArray();
+        mEntries.Where(entry => entry.Item1 == channel).ToList().ForEach(entry => ids.Add(entry.Item2));
       }
+      return ids;
     }
 
     /// <summary>Records the message unless it is there; true when it was not.</summary>

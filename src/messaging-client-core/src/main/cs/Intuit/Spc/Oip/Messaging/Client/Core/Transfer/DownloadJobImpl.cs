@@ -82,14 +82,16 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
     }
 
     /// <summary>A snapshot of the listeners, for the broker to notify.</summary>
-    public virtual IDownloadListener[] Listeners
+    public virtual SpcfList<IDownloadListener> Listeners
     {
       get
       {
+        SpcfList<IDownloadListener> listeners = SpcfFactory.Instance.CreateArrayList<IDownloadListener>();
         lock (mListeners)
         {
-          return mListeners.ToArray();
+          mListeners.ForEach(listeners.Add);
         }
+        return listeners;
       }
     }
 
