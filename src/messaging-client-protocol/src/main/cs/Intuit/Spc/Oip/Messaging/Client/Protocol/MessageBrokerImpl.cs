@@ -118,7 +118,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Protocol
       return InBundleOrder(bundle, responses);
     }
 
-    private static void AddResponses(Dictionary<string, IMessageResponse> responses, JsonObject answer)
+    protected static void AddResponses(Dictionary<string, IMessageResponse> responses, JsonObject answer)
     {
       foreach (JsonNode response in answer["responses"].AsArray())
       {
@@ -127,7 +127,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Protocol
       }
     }
 
-    private static SpcfList<IMessageResponse> InBundleOrder(IBundle bundle, Dictionary<string, IMessageResponse> responses)
+    protected static SpcfList<IMessageResponse> InBundleOrder(IBundle bundle, Dictionary<string, IMessageResponse> responses)
     {
       SpcfList<IMessageResponse> ordered = SpcfFactory.Instance.CreateArrayList<IMessageResponse>();
       foreach (ISendableMessage message in bundle.MessageList.Where(message => responses.ContainsKey(message.MessageId)))

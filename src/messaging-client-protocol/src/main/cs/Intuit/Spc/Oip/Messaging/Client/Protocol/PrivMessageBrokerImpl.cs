@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
-using Intuit.Spc.Foundations.Portability;
 using Intuit.Spc.Foundations.Portability.Collections;
 using Intuit.Spc.Foundations.Primary.Config;
 using Intuit.Spc.Oip.Messaging.Client.Core;
@@ -155,13 +155,9 @@ namespace Intuit.Spc.Oip.Messaging.Client.Protocol
       {
         messages.Add(MessageToJson(message, messageBundle.GetDirectivesForMessage(message) ?? message.DeliveryDirectives));
       }
-      SpcfList<IMessageResponse> responses = SpcfFactory.Instance.CreateArrayList<IMessageResponse>();
-      foreach (JsonNode response in MessageCall("UpdateMessages", ctxt, new JsonObject { ["messages"] = messages })["responses"].AsArray())
-      {
-        responses.Add(new MessageResponseImpl((string)response["id"],
-          EnumHelper.ValueOfMessageResponse((string)response["type"]), (string)response["detail"]));
-      }
-      return responses;
+      Dictionary<string, IMessageResponse> responses = new Dictionary<string, IMessageResponse>();
+      AddResponses(responses, MessageCall("UpdateMessages", ctxt, new JsonObject { ["messages"] = messages }));
+      return InBundleOrder(messageBundle, responses);
     }
 
     //--------------------------------------------------------------------------
