@@ -324,21 +324,26 @@ namespace OipServer
       return new JsonObject { ["id"] = (string)message["id"], ["type"] = type, ["detail"] = detail };
     }
 
-    /// <summary>Ack and replaces the message of a known id, Nak otherwise.</summary>
+    /// <summary>Ack and replaces the message of a known id on a known channel, Nak otherwise.</summary>
     public JsonObject Update(JsonObject message)
     {
       int index = Messages.FindIndex(each => (string)each["id"] == (string)message["id"]);
+      string detail = null;
       JsonObject channel;
-      if (index >= 0 && Channels.TryGetValue((string)message["channel"] ?? "", out channel))
+      if (index < 0)
+      {
+        detail = "No message " + message["id"];
+      }
+      else if (!Channels.TryGetValue((string)message["channel"] ?? "", out channel))
+      {
+        detail = "Channel " + message["channel"] + " does not exist";
+      }
+      else
       {
         ApplyChannelDefaults(channel, message);
         Messages[index] = message;
       }
-      return new JsonObject
-      {
-        ["id"] = (string)message["id"], ["type"] = index >= 0 ? "Ack" : "Nak",
-        ["detail"] = index >= 0 ? null : "No message " + message["id"],
-      };
+      return new JsonObject { ["id"] = (string)message["id"], ["type"] = detail == null ? "Ack" : "Nak", ["detail"] = detail };
     }
 
     private static void ApplyChannelDefaults(JsonObject channel, JsonObject message)

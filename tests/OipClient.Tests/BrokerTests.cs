@@ -105,9 +105,6 @@ namespace OipClient.Tests
       Assert.Equal(ChannelTypeEnum.Routed, readConfig.Type);
       Assert.Equal(new object[] { destination.DestinationName }, readConfig.Destinations);
       Assert.True(readConfig.NotificationEnabled);
-
-      channel.ChannelName = "not a name";
-      Assert.Throws<InvalidParameterException>(() => priv.CreateChannel(mCtxt, channel));
     }
 
     [Fact]

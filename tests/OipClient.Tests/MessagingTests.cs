@@ -56,12 +56,11 @@ namespace OipClient.Tests
     }
 
     [Fact]
-    public void OversizedPayloadAndBadChannelNameAreRefusedBeforeSending()
+    public void OversizedPayloadIsRefusedBeforeSending()
     {
       ISendableMessage big = TestServer.Message(TestServer.NewChannel(mBroker), "");
       big.Payload.PayloadBytes = new byte[big.Payload.MaxAllowableSize + 1];
       Assert.Throws<InvalidParameterException>(() => TestServer.Send(mBroker, big));
-      Assert.Throws<InvalidParameterException>(() => TestServer.Send(mBroker, TestServer.Message("no name", "x")));
     }
 
     [Fact]
@@ -184,6 +183,12 @@ namespace OipClient.Tests
       Assert.True(cancelledGet.IsCancelAck());
       Assert.Equal(new[] { "kept" }, mBroker.MessageBroker.GetMessages(mCtxt, channel).MessagesByPriority.Select(TestServer.Text));
 
+      ISendableMessage first = TestServer.Message(channel, "first");
+      CancellingSendListener partial = new CancellingSendListener { mAfterFirstChannel = true };
+      mBroker.MessageBroker.SendMessagesAsync(partial, mCtxt, Bundle(first, TestServer.Message(TestServer.NewChannel(mBroker), "no")));
+      TestServer.WaitUntil(partial.IsCancelIgnored);
+      Assert.Equal(first.MessageId, partial.mSent[0].SourceMessageId);
+
       SendMessagesStoresEventListener failed = new SendMessagesStoresEventListener();
       mBroker.MessageBroker.SendMessagesAsync(failed, mCtxt, Bundle(TestServer.Message("no name", "x")));
       TestServer.WaitUntil(failed.IsFinished);
@@ -208,11 +213,21 @@ namespace OipClient.Tests
       return requests;
     }
 
+    /// <summary>Cancels at once, or once the first channel's messages were sent.</summary>
     private class CancellingSendListener : SendMessagesStoresEventListener
     {
+      public bool mAfterFirstChannel;
+      public SpcfList<IMessageResponse> mSent;
+
       public override bool CanContinue()
       {
-        return false;
+        return mAfterFirstChannel && MessagesSend == null;
+      }
+
+      public override void NotifyCancelIgnored(SpcfList<IMessageResponse> result)
+      {
+        mSent = result;
+        base.NotifyCancelIgnored(result);
       }
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -64,13 +65,20 @@ namespace OipClient.Tests
     {
       TcpListener stalling = new TcpListener(IPAddress.Loopback, 0);
       stalling.Start();
+      List<TcpClient> clients = new List<TcpClient>();
       Task.Run(() =>
       {
         while (true)
         {
-          NetworkStream stream = stalling.AcceptTcpClient().GetStream();
-          stream.ReadExactly(new byte[16]);
-          stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100\r\n\r\n0123456789"));
+          TcpClient client = stalling.AcceptTcpClient();
+          clients.Add(client);
+          byte[] request = new byte[16];
+          client.GetStream().ReadExactly(request);
+          client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100\r\n\r\n0123456789"));
+          if (Encoding.ASCII.GetString(request).Contains("/drop"))
+          {
+            client.Client.Shutdown(SocketShutdown.Send);
+          }
         }
       });
       string slow = "http://127.0.0.1:" + ((IPEndPoint)stalling.LocalEndpoint).Port + "/slow";
@@ -94,6 +102,9 @@ namespace OipClient.Tests
       IQueuedDownloadJob failed = mTransfer.AddJob(stalled);
       TestServer.WaitUntil(() => failed.Status == DownloadJobStateEnum.Suspended);
       Assert.Equal(DownloadFileError.BITS_GENERAL_TRANSPORT_ERROR, ((IDownloadFile)failed.Files[0]).ErrorCode);
+      IQueuedDownloadJob dropped = mTransfer.AddJob(Job("dropped.bin", slow.Replace("slow", "drop")));
+      TestServer.WaitUntil(() => dropped.Status == DownloadJobStateEnum.Suspended);
+      Assert.Equal(DownloadFileError.BITS_GENERAL_TRANSPORT_ERROR, ((IDownloadFile)dropped.Files[0]).ErrorCode);
       stalling.Stop();
     }
 

@@ -106,9 +106,12 @@ namespace Intuit.Spc.Oip.Messaging.Client.Protocol
           answer = RunCall(listener, cancel => mTransport.Post(OipClientUtil.GenerateMessagingUrl(mConfig),
             "SendMessages", ctxt, new JsonObject { ["messages"] = messagesOfChannel[channel] }, cancel));
         }
-        catch (CallCancelledException e) when (e.Answer != null)
+        catch (CallCancelledException e) when (e.Answer != null || responses.Count > 0)
         {
-          AddResponses(responses, e.Answer);
+          if (e.Answer != null)
+          {
+            AddResponses(responses, e.Answer);
+          }
           throw new CallCancelledException(null, InBundleOrder(bundle, responses));
         }
         AddResponses(responses, answer);

@@ -326,7 +326,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
         throw new DownloadFailure(DownloadFileError.BITS_GENERAL_TRANSPORT_ERROR, 0,
           "No progress for " + job.NoProgressTimeout + " seconds: " + e.Message);
       }
-      catch (HttpRequestException e)
+      catch (System.Exception e) when (e is HttpRequestException || e is IOException)
       {
         throw new DownloadFailure(DownloadFileError.BITS_GENERAL_TRANSPORT_ERROR, 0, e.Message);
       }
