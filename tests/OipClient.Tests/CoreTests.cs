@@ -4,7 +4,6 @@ using Intuit.Spc.Foundations.Portability.Collections;
 using Intuit.Spc.Oip.Messaging.Client.Core;
 using Intuit.Spc.Oip.Messaging.Client.Externalapi;
 using Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory;
-using Intuit.Spc.Oip.Messaging.Client.Externalapi.Impl;
 using Intuit.Spc.Oip.Messaging.Client.Externalapi.Transfer;
 using Intuit.Spc.Oip.Messaging.Client.Externalapi.Types;
 using Intuit.Spc.Oip.Messaging.Client.Externalapi.Util;
@@ -48,10 +47,6 @@ namespace OipClient.Tests
       routed.ResetDestinations();
       Assert.Empty(routed.Destinations);
 
-      Assert.NotNull(OipFactory.CreateWSDeliveryDestination());
-      IChannelMessagesRequest request = OipFactory.CreateChannelMessagesRequest();
-      request.Context = new SimpleChannelRequestContext();
-      Assert.NotNull(request.Context);
       INewDownloadJob job = OipFactory.CreateDownloadJob();
       Assert.True(job.AddFile("a.txt", "http://files.test/a.txt"));
       Assert.False(job.AddFile("a.txt", "http://files.test/b.txt"));

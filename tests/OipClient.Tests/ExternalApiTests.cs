@@ -53,10 +53,10 @@ namespace OipClient.Tests
       config.SetEntry(OipConfigKeys.OIP_SERVER_HOST, "oip.test:81");
       Assert.Equal("https://oip.test:81/Messaging_v1_1/MessagingBean", OipClientUtil.GenerateMessagingUrl(config));
       Assert.Equal("https://oip.test:81/ServerManager_v1_1/ServerManagerBean", OipClientUtil.GenerateServerManagerUrl(config));
+      Assert.Equal("https://oip.test:81/ChannelManager_v1_1/ChannelManagerBean", OipClientUtil.GenerateChannelManagerUrl(config));
+      Assert.Equal("https://oip.test:81/MessageManager_v1_1/MessageManagerBean", OipClientUtil.GenerateMessageManagerUrl(config));
       config.SetBoolean(OipConfigKeys.REQUIRE_SECURE_COMM, false);
       Assert.Equal("http://oip.test:81/Messaging_v1_1/MessagingBean", OipClientUtil.GenerateMessagingUrl(config));
-      Assert.Equal("http://oip.test:81/ChannelManager_v1_1/ChannelManagerBean", OipClientUtil.GenerateChannelManagerUrl(config));
-      Assert.Equal("http://oip.test:81/MessageManager_v1_1/MessageManagerBean", OipClientUtil.GenerateMessageManagerUrl(config));
     }
 
     [Fact]

@@ -43,9 +43,13 @@ namespace OipClient.Tests
     [Fact]
     public void MissingRemoteFileSuspendsTheJobUntilResumed()
     {
+      INewDownloadJob ftp = Job("ftp.txt", "ftp://127.0.0.1/x");
+      ((IQueuedDownloadJob)ftp).AddCallbackListener(new RecordingListener { mCancelOnError = mTransfer });
+      mTransfer.AddJob(ftp);
       string name = TestServer.NewName();
       IQueuedDownloadJob queued = mTransfer.AddJob(Job("late.txt", "http://" + TestServer.Host + "/" + name));
       TestServer.WaitUntil(() => queued.Status == DownloadJobStateEnum.Suspended);
+      Assert.Equal(DownloadJobStateEnum.Cancelled, ((IQueuedDownloadJob)ftp).Status);
       IDownloadFile file = (IDownloadFile)queued.Files[0];
       Assert.True(queued.HasErrors());
       Assert.Equal(DownloadFileStateEnum.Error, file.Status);
@@ -128,10 +132,12 @@ namespace OipClient.Tests
     {
       public readonly ConcurrentQueue<string> Events = new ConcurrentQueue<string>();
       public readonly ConcurrentQueue<string> Started = new ConcurrentQueue<string>();
+      public ITransferBroker mCancelOnError;
 
       public void NotifyJobError(string jobID, int errorCode, string errorDescription)
       {
         Events.Enqueue("job error " + errorCode);
+        mCancelOnError?.CancelJob(jobID);
       }
 
       public void NotifyFileError(string jobID, string localFileName, string remoteFileName, int errorCode, string errorDescription)

@@ -446,14 +446,16 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 	public class OipClientUtil
 	{
 		/// <summary>URL generator for MessageManager.</summary>
+		/// <param name="requireSecureComm">whether secure comm is required, switches between https and http</param>
 		/// <param name="host">the target server host</param>
 		/// <returns>a server target url</returns>
-		public static string GenerateMessageManagerUrl(string host)
+		public static string GenerateMessageManagerUrl(bool requireSecureComm, string host)
 		{
 			string should_be_url = (string)sParamMap.GetItem("MESSAGE_MANAGER_URL");
 			if (should_be_url == null)
 			{
-				should_be_url = "http://" + host + "/MessageManager_" + ServerWSDLVersion + "/MessageManagerBean";
+				should_be_url = requireSecureComm ? "https" : "http";
+				should_be_url += "://" + host + "/MessageManager_" + ServerWSDLVersion + "/MessageManagerBean";
 			}
 			return should_be_url;
 		}
@@ -464,18 +466,21 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 		public static string GenerateMessageManagerUrl(ISpcfConfiguration config)
 		{
 			string host = config.GetString(OipConfigKeys.OIP_SERVER_HOST);
-			return GenerateMessageManagerUrl(host);
+			bool requireSecureComm = config.GetBoolean(OipConfigKeys.REQUIRE_SECURE_COMM);
+			return GenerateMessageManagerUrl(requireSecureComm, host);
 		}
 
 		/// <summary>URL generator for Channels.</summary>
+		/// <param name="requireSecureComm">whether secure comm is required, switches between https and http</param>
 		/// <param name="host">the target server host</param>
 		/// <returns>a server target url</returns>
-		public static string GenerateChannelManagerUrl(string host)
+		public static string GenerateChannelManagerUrl(bool requireSecureComm, string host)
 		{
 			string should_be_url = (string)sParamMap.GetItem("CHANNEL_MANAGER_URL");
 			if (should_be_url == null)
 			{
-				should_be_url = "http://" + host + "/ChannelManager_" + ServerWSDLVersion + "/ChannelManagerBean";
+				should_be_url = requireSecureComm ? "https" : "http";
+				should_be_url += "://" + host + "/ChannelManager_" + ServerWSDLVersion + "/ChannelManagerBean";
 			}
 			return should_be_url;
 		}
@@ -486,7 +491,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 		public static string GenerateChannelManagerUrl(ISpcfConfiguration config)
 		{
 			string host = config.GetString(OipConfigKeys.OIP_SERVER_HOST);
-			return GenerateChannelManagerUrl(host);
+			bool requireSecureComm = config.GetBoolean(OipConfigKeys.REQUIRE_SECURE_COMM);
+			return GenerateChannelManagerUrl(requireSecureComm, host);
 		}
 
 		/// <summary>URL generator for Messaging.</summary>

@@ -195,16 +195,19 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
         {
             get
             {
-                if (0 == mGlobal8DigIncrementValue)
+                lock (mGlobalIncrementLock)
                 {
-                    int lIncrement4Dig = Next4DigIncrementValue;
-                    int rIncrement4Dig = Next4DigIncrementValue;
-                    mGlobal8DigIncrementValue = System.Convert.ToInt32("" + lIncrement4Dig + rIncrement4Dig);
-                }
+                    if (0 == mGlobal8DigIncrementValue)
+                    {
+                        int lIncrement4Dig = Next4DigIncrementValue;
+                        int rIncrement4Dig = Next4DigIncrementValue;
+                        mGlobal8DigIncrementValue = System.Convert.ToInt32("" + lIncrement4Dig + rIncrement4Dig);
+                    }
 
-                if (mGlobal8DigIncrementValue > 99999999)
-                    mGlobal8DigIncrementValue = 10000000;
-                return mGlobal8DigIncrementValue++;
+                    if (mGlobal8DigIncrementValue > 99999999)
+                        mGlobal8DigIncrementValue = 10000000;
+                    return mGlobal8DigIncrementValue++;
+                }
             }
         }
 

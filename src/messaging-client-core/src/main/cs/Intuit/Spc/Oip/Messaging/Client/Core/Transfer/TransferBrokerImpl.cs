@@ -198,13 +198,14 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
       return job;
     }
 
-    /// <summary>Cancels the job's transfer if it runs, and waits until it has stopped (called holding the lock).</summary>
+    /// <summary>Cancels the job's transfer if it runs, and waits until it has stopped unless called on the worker
+    /// thread itself, as from a listener (called holding the lock).</summary>
     private void StopIfRunning(DownloadJobImpl job)
     {
       if (mRunning == job)
       {
         mRunningCancel.Cancel();
-        while (mRunning == job)
+        while (mRunning == job && Thread.CurrentThread != mWorker)
         {
           Monitor.Wait(mJobs);
         }
@@ -265,7 +266,10 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
           }
           lock (mJobs)
           {
-            job.ChangeStatus(DownloadJobStateEnum.Suspended);
+            if (job.Status == DownloadJobStateEnum.Transferring)
+            {
+              job.ChangeStatus(DownloadJobStateEnum.Suspended);
+            }
           }
           return;
         }
@@ -326,7 +330,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
         throw new DownloadFailure(DownloadFileError.BITS_GENERAL_TRANSPORT_ERROR, 0,
           "No progress for " + job.NoProgressTimeout + " seconds: " + e.Message);
       }
-      catch (System.Exception e) when (e is HttpRequestException || e is IOException)
+      catch (System.Exception e) when (e is HttpRequestException || e is IOException || e is NotSupportedException)
       {
         throw new DownloadFailure(DownloadFileError.BITS_GENERAL_TRANSPORT_ERROR, 0, e.Message);
       }
