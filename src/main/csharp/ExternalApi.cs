@@ -451,13 +451,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 		/// <returns>a server target url</returns>
 		public static string GenerateMessageManagerUrl(bool requireSecureComm, string host)
 		{
-			string should_be_url = (string)sParamMap.GetItem("MESSAGE_MANAGER_URL");
-			if (should_be_url == null)
+			string url = (string)sParamMap.GetItem("MESSAGE_MANAGER_URL");
+			if (url == null)
 			{
-				should_be_url = requireSecureComm ? "https" : "http";
-				should_be_url += "://" + host + "/MessageManager_" + ServerWSDLVersion + "/MessageManagerBean";
+				url = requireSecureComm ? "https" : "http";
+				url += "://" + host + "/MessageManager_" + ServerWSDLVersion + "/MessageManagerBean";
 			}
-			return should_be_url;
+			return url;
 		}
 
 		/// <summary>URL generator for MessageManager.</summary>
@@ -476,13 +476,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 		/// <returns>a server target url</returns>
 		public static string GenerateChannelManagerUrl(bool requireSecureComm, string host)
 		{
-			string should_be_url = (string)sParamMap.GetItem("CHANNEL_MANAGER_URL");
-			if (should_be_url == null)
+			string url = (string)sParamMap.GetItem("CHANNEL_MANAGER_URL");
+			if (url == null)
 			{
-				should_be_url = requireSecureComm ? "https" : "http";
-				should_be_url += "://" + host + "/ChannelManager_" + ServerWSDLVersion + "/ChannelManagerBean";
+				url = requireSecureComm ? "https" : "http";
+				url += "://" + host + "/ChannelManager_" + ServerWSDLVersion + "/ChannelManagerBean";
 			}
-			return should_be_url;
+			return url;
 		}
 
 		/// <summary>URL generator for Channels.</summary>
@@ -501,13 +501,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 		/// <returns>a server target url</returns>
 		public static string GenerateMessagingUrl(bool requireSecureComm, string host)
 		{
-			string should_be_url = (string)sParamMap.GetItem("MESSAGING_URL");
-			if (should_be_url == null)
+			string url = (string)sParamMap.GetItem("MESSAGING_URL");
+			if (url == null)
 			{
-				should_be_url = requireSecureComm ? "https" : "http";
-				should_be_url += "://" + host + "/Messaging_" + ServerWSDLVersion + "/MessagingBean";
+				url = requireSecureComm ? "https" : "http";
+				url += "://" + host + "/Messaging_" + ServerWSDLVersion + "/MessagingBean";
 			}
-			return should_be_url;
+			return url;
 		}
 
 		/// <summary>URL generator for Messaging.</summary>
@@ -526,13 +526,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 		/// <returns>a server target url</returns>
 		public static string GenerateServerManagerUrl(bool requireSecureComm, string host)
 		{
-			string should_be_url = (string)sParamMap.GetItem("SERVER_MANAGER_URL");
-			if (should_be_url == null)
+			string url = (string)sParamMap.GetItem("SERVER_MANAGER_URL");
+			if (url == null)
 			{
-				should_be_url = requireSecureComm ? "https" : "http";
-				should_be_url += "://" + host + "/ServerManager_" + ServerWSDLVersion + "/ServerManagerBean";
+				url = requireSecureComm ? "https" : "http";
+				url += "://" + host + "/ServerManager_" + ServerWSDLVersion + "/ServerManagerBean";
 			}
-			return should_be_url;
+			return url;
 		}
 
 		/// <summary>URL generator for ServerManager.</summary>
