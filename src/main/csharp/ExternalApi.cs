@@ -385,22 +385,20 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Impl
 		{
 			get
 			{
-				string should_be_included_stage_list = Get("IncludeStage");
-				if (should_be_included_stage_list == null || should_be_included_stage_list.Equals
+				string stageList = Get("IncludeStage");
+				if (stageList == null || stageList.Equals
 					(""))
 				{
 					return SpcfArrayList<object>.CreateInstance<int>();
 				}
-				SpcfStringBuilder includes = SpcfStringBuilder.CreateInstance(should_be_included_stage_list
-					);
-				string[] stages = SpcfStringUtil.Split(includes.ToString(), ",");
-				SpcfList<int> @out = SpcfArrayList<object>.CreateInstance<int>();
+				string[] stages = SpcfStringUtil.Split(stageList, ",");
+				SpcfList<int> includedStages = SpcfArrayList<object>.CreateInstance<int>();
 				for (int i = 0; i < stages.Length; i++)
 				{
 					SpcfInteger nextStage = SpcfInteger.ValueOf(stages[i]);
-					@out.Add(nextStage.IntValue());
+					includedStages.Add(nextStage.IntValue());
 				}
-				return @out;
+				return includedStages;
 			}
 			set
 			{
@@ -409,19 +407,19 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Impl
 					Set("IncludeStage", null, "string");
 					return;
 				}
-				string value_list = null;
+				string stageList = null;
 				foreach (int next in value)
 				{
-					if (value_list == null)
+					if (stageList == null)
 					{
-						value_list = "" + next;
+						stageList = "" + next;
 					}
 					else
 					{
-						value_list += "," + next;
+						stageList += "," + next;
 					}
 				}
-				Set("IncludeStage", value_list, "string");
+				Set("IncludeStage", stageList, "string");
 			}
 		}
 
