@@ -897,19 +897,19 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Impl
 			SetBoolean("StubServerCalls", false);
 		}
 
-		public override void SetEntry(string arg0, object arg1)
+		public override void SetEntry(string key, object value)
 		{
-			mEntryMap.Add(arg0, arg1);
+			mEntryMap.Add(key, value);
 		}
 
-		public override bool ContainsKey(string arg0)
+		public override bool ContainsKey(string key)
 		{
-			return mEntryMap.ContainsKey(arg0);
+			return mEntryMap.ContainsKey(key);
 		}
 
-		public override object GetEntry(string arg0)
+		public override object GetEntry(string key)
 		{
-			return mEntryMap.GetItem(arg0);
+			return mEntryMap.GetItem(key);
 		}
 
 		public override bool IsEmpty()
