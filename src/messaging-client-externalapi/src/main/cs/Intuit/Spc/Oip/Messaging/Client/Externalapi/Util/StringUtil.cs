@@ -79,7 +79,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 
     public static bool IsHex(char c)
     {
-      int a = (int)c;
+      int a = c;
       if((a >= 48 && a <= 57) ||  // [0..9]
          (a >= 65 && a <= 70) ||  // [A..F]
          (a >= 97 && a <= 102)) { // [a..f]
@@ -92,7 +92,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
 
     public static bool IsInt(char c)
     {
-      int a = (int)c;
+      int a = c;
       return a >= 48 && a <= 57;
     }
 
@@ -127,18 +127,18 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
       else {
         SpcfStringBuilder sb = SpcfFactory.Instance.CreateStringBuilder(s);
         for(int i = 0; i < sb.Length && isValueFlag != false; i++) {
-          int c = (int)sb.CharAt(i);
-          if(c >= (int)'0' && c <= '9') {
+          int c = sb.CharAt(i);
+          if(c >= '0' && c <= '9') {
             // do nothing - it's in the range [0-9]
           }
-          else if(c >= (int)'A' && c <= 'Z') {
+          else if(c >= 'A' && c <= 'Z') {
             // do nothing -- it's in the range [A-Z]
           }
-          else if(c >= (int)'a' && c <= 'z') {
+          else if(c >= 'a' && c <= 'z') {
             // do nothing -- it's in the range [a-z]
           }
           else {
-            if(c == (int)'_' || c == (int)'-' || c == (int)'.' || c == (int)'~') {
+            if(c == '_' || c == '-' || c == '.' || c == '~') {
               //do nothing for now
             }
             else {
@@ -235,10 +235,9 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Util
       int len				= calString.Length;
       // Extract 10 digits
 
-      string idPrefix			= calString.Substring(len - 10, len - (len- 10));
+      string idPrefix			= calString.Substring(len - 10, 10);
 
-      string inId                = idPrefix + OipFactory.Next4DigIncrementValue;
-      return inId;
+      return idPrefix + OipFactory.Next4DigIncrementValue;
     }
 
     public static string FormatInternalId(string internalId)
