@@ -30,10 +30,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Protocol.";
             }
-            IOipBroker obj = null;
             cf = cf + "OipBrokerImpl";
-            obj = (IOipBroker)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IOipBroker)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IPayload CreatePayload()
         {
@@ -45,10 +43,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IPayload obj = null;
             cf = cf + "PayloadImpl";
-            obj = (IPayload)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IPayload)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static ISendableMessage CreateSendableMessage(IPayload payload)
         {
@@ -66,10 +62,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            ISendableMessage obj = null;
             cf = cf + "SendableMessageImpl";
-            obj = (ISendableMessage)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (ISendableMessage)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IDeliveryDirectives CreateDeliveryDirectives()
         {
@@ -81,10 +75,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IDeliveryDirectives obj = null;
             cf = cf + "DeliveryDirectivesImpl";
-            obj = (IDeliveryDirectives)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IDeliveryDirectives)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IMessageChannel CreateMessageChannel()
         {
@@ -96,10 +88,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IMessageChannel obj = null;
             cf = cf + "MessageChannelImpl";
-            obj = (IMessageChannel)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IMessageChannel)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IBroadcastChannelConfig CreateBroadcastChannelConfig()
         {
@@ -111,10 +101,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IBroadcastChannelConfig obj = null;
             cf = cf + "BroadcastChannelConfigImpl";
-            obj = (IBroadcastChannelConfig)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IBroadcastChannelConfig)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IDeliveryDestination CreateWSDeliveryDestination()
         {
@@ -126,10 +114,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IDeliveryDestination obj = null;
             cf = cf + "DeliveryDestinationImpl";
-            obj = (IDeliveryDestination)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IDeliveryDestination)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IRoutedChannelConfig CreateRoutedChannelConfig()
         {
@@ -141,10 +127,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IRoutedChannelConfig obj = null;
             cf = cf + "RoutedChannelConfigImpl";
-            obj = (IRoutedChannelConfig)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IRoutedChannelConfig)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IBundle CreateBundle()
         {
@@ -156,10 +140,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IBundle obj = null;
             cf = cf + "BundleImpl";
-            obj = (IBundle)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IBundle)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static INewDownloadJob CreateDownloadJob()
         {
@@ -171,10 +153,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.Transfer.";
             }
-            INewDownloadJob obj = null;
             cf = cf + "DownloadJobImpl";
-            obj = (INewDownloadJob)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (INewDownloadJob)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static IChannelMessagesRequest CreateChannelMessagesRequest()
         {
@@ -186,10 +166,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Externalapi.Factory
                     typeof(OipFactory));
                 cf = "Intuit.Spc.Oip.Messaging.Client.Core.";
             }
-            IChannelMessagesRequest obj = null;
             cf = cf + "ChannelMessagesRequestImpl";
-            obj = (IChannelMessagesRequest)SpcfClass.CreateInstanceFromName(af,cf);
-            return obj;
+            return (IChannelMessagesRequest)SpcfClass.CreateInstanceFromName(af,cf);
         }
         public static int NextIncrementValue
         {
